@@ -12,6 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using GalvoDor.Licensing;
+using LicenseProvider = GalvoDor.Licensing.LicenseProvider;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.AppCenter.Analytics;
@@ -175,6 +176,8 @@ namespace GalvoDor
                 AppInfoContainer.Visibility = Visibility.Hidden;
                 MissingDataContainer.Visibility = Visibility.Visible;
                 Console.WriteLine($"Can't find data for: {_appDetail.AppName} {_appDetail.Version}");
+                // No group is added, so no sizing pass will show the window: the request is shown now.
+                ShowWindow();
             }
         }
         

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
@@ -18,13 +19,10 @@ namespace GalvoDor
             InitializeComponent();
             DataContext = this;
 
-            // Blanks the stored GlobalHotkey in the in-memory settings every time this window
-            // opens; nothing here calls Save.
-            Properties.Settings.Default.GlobalHotkey = "";
-            GlobalHotkey = GlobalHotkey.CTRL;
+            GlobalHotkey = (GlobalHotkey)Enum.Parse(typeof(GlobalHotkey), Properties.Settings.Default.GlobalHotkey);
+            GlobalHotkeySelectedIndex = (int)GlobalHotkey;
 
-            // Fixed at 500 and not read from Settings.HotkeyHoldTime.
-            HotkeyHoldTime = 500;
+            HotkeyHoldTime = Properties.Settings.Default.HotkeyHoldTime;
         }
 
         private void CloseButton_OnClick(object sender, RoutedEventArgs e)
@@ -34,10 +32,16 @@ namespace GalvoDor
 
         private void GlobalHotkey_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            GlobalHotkey = (GlobalHotkey)((ComboBox)sender).SelectedItem;
+            Properties.Settings.Default.GlobalHotkey = GlobalHotkey.ToString();
+            Properties.Settings.Default.Save();
         }
 
         private void HotkeyHoldTime_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double?> e)
         {
+            HotkeyHoldTime = (int)e.NewValue;
+            Properties.Settings.Default.HotkeyHoldTime = HotkeyHoldTime;
+            Properties.Settings.Default.Save();
         }
     }
 }
