@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using GalvoDor.Annotations;
 using GalvoDor.Licensing;
+using GalvoDor.Util;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.AppCenter.Analytics;
@@ -107,9 +108,10 @@ namespace GalvoDor
                 { "DaysUsed", LicenseProvider.GetTrialDaysUsed().ToString() },
             });
 
-            // Posts the key together with this machine's name as the activation value.
+            // Posts the key together with this machine's name as the activation value. A server
+            // that cannot be reached gets the generic failure message below.
             using (var client = new HttpClient())
-            using (var response = await client.PostAsJsonAsync(_registerUrl, new
+            using (var response = await client.PostAsJsonOrUnavailableAsync(_registerUrl, new
             {
                 license = cleanKey,
                 activation = Environment.MachineName

@@ -375,20 +375,25 @@ namespace GalvoDor
 
             using (var client = new HttpClient())
             {
-                // Any completed response counts as received. The status code and body are not
-                // read, and the response is only disposed.
-                using (await client.PostAsJsonAsync(url, new d<string>($"aname-{_appDetail.AppName}, subname-{_appDetail.SubAppName}, filename-{_appDetail.FileName}, filedesc-{_appDetail.FileDescription}, ver-{_appDetail.Version}")))
+                // Only a success status counts as received; the body is not read.
+                using (var response = await client.PostAsJsonOrUnavailableAsync(url, new d<string>($"aname-{_appDetail.AppName}, subname-{_appDetail.SubAppName}, filename-{_appDetail.FileName}, filedesc-{_appDetail.FileDescription}, ver-{_appDetail.Version}")))
                 {
                     controller.SetProgress(1);
                     
                     this.SizeToContent = SizeToContent.WidthAndHeight;
                     requestInProgress = false;
 
-                    // The thank-you message, the hide and the analytics run only if the progress
-                    // dialog is still open when the response arrives.
+                    // The message, and after a success the hide and the analytics, run only if the
+                    // progress dialog is still open when the response arrives. After a failure the
+                    // window stays, so the request can be sent again.
                     if (controller.IsOpen)
                     {
                         await controller.CloseAsync();
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            await this.ShowMessageAsync("Request failed", "Your request could not be sent. Please try again later.");
+                            return;
+                        }
                         await this.ShowMessageAsync("Thank you!", "Your request was received and will be included in a future update.");
                         this.ClearDataAndHide();
                         App.showWindowStatus = App.ShowWindowStatus.Ready;

@@ -41,7 +41,8 @@ namespace GalvoDor.Util
 			string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); // $ APPDATA/GalvoDor/<version>/
 			string source = directory + @"\..\last.config";
 			
-			// Restore runs at most once per backup, because the backup file is deleted at the end.
+			// Restore runs at most once per backup, because the backup file is deleted once it has
+			// been copied back.
 			if (!File.Exists(source))
 			{
 				return;
@@ -59,14 +60,15 @@ namespace GalvoDor.Util
             {
             }
           
-            // Each step is tried on its own and failures are ignored. If the copy fails, the
-            // backup is still deleted.
+            // Each step is tried on its own. If the copy fails, the backup is kept for the next
+            // start; other failures are ignored.
             try
             {
                 File.Copy(source, filename, overwrite: true);
             }
             catch (Exception)
             {
+                return;
             }
             
             try
