@@ -41,7 +41,7 @@ namespace GalvoDor.Util
 			string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); // $ APPDATA/GalvoDor/<version>/
 			string source = directory + @"\..\last.config";
 			
-			// Restore runs at most once per backup, because the backup file is deleted once it has
+			// A backup is restored at most once, because the backup file is deleted once it has
 			// been copied back.
 			if (!File.Exists(source))
 			{
