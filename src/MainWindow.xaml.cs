@@ -376,7 +376,7 @@ namespace GalvoDor
             using (var client = new HttpClient())
             {
                 // Only a success status counts as received; the body is not read.
-                using (var response = await client.PostAsJsonOrUnavailableAsync(url, new d<string>($"aname-{_appDetail.AppName}, subname-{_appDetail.SubAppName}, filename-{_appDetail.FileName}, filedesc-{_appDetail.FileDescription}, ver-{_appDetail.Version}")))
+                using (var response = await client.PostAsJsonOrUnavailableAsync(url, new DataWrapper<string>($"aname-{_appDetail.AppName}, subname-{_appDetail.SubAppName}, filename-{_appDetail.FileName}, filedesc-{_appDetail.FileDescription}, ver-{_appDetail.Version}")))
                 {
                     controller.SetProgress(1);
                     

@@ -3,11 +3,11 @@ namespace GalvoDor
     /// <summary>
     /// Wraps a value in one property, so that it is posted as a JSON object.
     /// </summary>
-    public class d<T>
+    public class DataWrapper<T>
     {
         public T Data { get; set; }
 
-        public d(T data)
+        public DataWrapper(T data)
         {
             Data = data;
         }
