@@ -111,8 +111,8 @@ namespace GalvoDor
             _appDetail = AppInspector.GetFocusedAppDetail();
             // A null AppName shows a generic label here but is sent to analytics as an empty
             // string.
-            ApplicationName = (_appDetail.AppName ?? "This application");
-            ApplicationVersion = (_appDetail.Version);
+            ApplicationName = _appDetail.AppName ?? "This application";
+            ApplicationVersion = _appDetail.Version;
             
             Log.Information("---");
             Log.Information("Show requested for app: {AppName} v{AppVersion}", ApplicationName, ApplicationVersion);

@@ -48,7 +48,7 @@ namespace GalvoDor.Util
 				return;
 			}
 
-			// Handbrake, A newly-updated Squirrel app will not have the AppData/Roaming tree yet.
+			// A newly-updated Squirrel app will not have the AppData/Roaming tree yet.
             // it will land on an exception in the next File.Copy request for <thisFolder>/AppData/..Roaming/..
             // solution https://docs.microsoft.com/en-us/dotnet/api/system.io.path.getdirectoryname?view=netframework-4.8#System_IO_Path_GetDirectoryName_System_String_  
              
